@@ -29,9 +29,7 @@ public class LevelManager : MonoBehaviour {
     }
     private void CheckLevelLock()
     {
-        // Key is "LastSubmittedLevel", differing in case from the "lastSubmittedLevel" key
-        // LevelEndPoint writes.
-        lastSubmittedLevel = PlayerPrefs.GetInt("LastSubmittedLevel");
+        lastSubmittedLevel = PlayerPrefs.GetInt("lastSubmittedLevel");
         for(int i =0;i< contentPanel.transform.childCount; i++)
         {
             
@@ -79,7 +77,7 @@ public class LevelManager : MonoBehaviour {
                 // Copied to a local so each lambda captures its own number instead of the loop
                 // variable.
                 int levelNumber = i + 1;
-                btn.onClick.AddListener(() => OpenScene("Level" + levelNumber));
+                btn.onClick.AddListener(() => OpenScene("level " + levelNumber));
             }
         }
         
