@@ -92,6 +92,7 @@ public class LevelTests : Scene
         Assert.True(music.volume > 0.5f);
         level.PauseResume();
         Assert.Equal(0, music.volume);
+        Assert.Equal(0, Time.timeScale);
         level.PauseResume();
         level.setDamage(0);
         Assert.Equal(0, music.volume);
