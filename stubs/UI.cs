@@ -12,7 +12,10 @@ namespace UnityEngine.UI
 
     public class Image : Behaviour
     {
-        public float fillAmount = 1;
+        float fill = 1;
+
+        // Clamped to 0..1, as Unity's is.
+        public float fillAmount { get => fill; set => fill = Mathf.Clamp(value, 0, 1); }
     }
 
     public class Button : Behaviour
