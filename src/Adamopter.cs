@@ -258,7 +258,16 @@ public class Adamopter : MonoBehaviour {
 		else if (Input.GetKey (KeyCode.DownArrow))
 		Move ("Down");
 
-		if (Input.GetKeyDown (KeyCode.M))
+		if (Input.GetKeyUp (KeyCode.RightArrow))
+			Stop ("Right");
+		if (Input.GetKeyUp (KeyCode.LeftArrow))
+			Stop ("Left");
+		if (Input.GetKeyUp (KeyCode.UpArrow))
+			Stop ("Up");
+		if (Input.GetKeyUp (KeyCode.DownArrow))
+			Stop ("Down");
+
+		if (Input.GetKeyDown (KeyCode.M) && !messageBox.activeSelf)
 			StartCoroutine (SetMessageBox ());
 
 		if (moveRight)

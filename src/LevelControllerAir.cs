@@ -85,7 +85,10 @@ public class LevelControllerAir : MonoBehaviour {
         else
         {
             // Child 3 of "S&M" is the looping level sound that FixedUpdate fades back in.
-            GameObject.Find("S&M").transform.GetChild(3).GetComponent<AudioSource>().volume = 0;
+            if (GameObject.Find("S&M") != null)
+            {
+                GameObject.Find("S&M").transform.GetChild(3).GetComponent<AudioSource>().volume = 0;
+            }
             pausePanel.SetActive(true);
 
             Time.timeScale = 0;
@@ -194,7 +197,7 @@ public class LevelControllerAir : MonoBehaviour {
 
         
 
-        if (!GameObject.Find("Player1").GetComponent<Adamopter>().isActiveAndEnabled)
+        if (!GameObject.Find("Player1").GetComponent<Adamopter>().isActiveAndEnabled && GameObject.Find("S&M") != null)
         {
             GameObject.Find("S&M").transform.GetChild(3).GetComponent<AudioSource>().volume = 0;
         }

@@ -79,6 +79,7 @@ public class LevelManager : MonoBehaviour {
                 int levelNumber = i + 1;
                 btn.onClick.AddListener(() => OpenScene("level " + levelNumber));
             }
+            createNewButtons = false;
         }
         
 

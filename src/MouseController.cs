@@ -390,9 +390,18 @@ public class MouseController : MonoBehaviour
                 animator.SetBool("push", false);
             }
         }
-        else if (togethercolls == null)
+        else
         {
             animator.SetBool("push", false);
+        }
+
+        if (Input.GetKeyUp(KeyCode.RightArrow))
+        {
+            Stop("Right");
+        }
+        if (Input.GetKeyUp(KeyCode.LeftArrow))
+        {
+            Stop("Left");
         }
 
         if (!isLocked)
@@ -440,8 +449,8 @@ public class MouseController : MonoBehaviour
                         transform.localPosition = new Vector3(11.71f, -0.15f, 0f);
                         transform.parent.GetComponent<Rigidbody2D>().velocity = new Vector2(transform.GetComponent<Rigidbody2D>().velocity.x, 0f);
                         GetComponent<Rigidbody2D>().velocity = new Vector2(0f, 0f);
-                        canJump = true;
                     }
+                    canJump = true;
                     onRope = true;
                 }
                 else

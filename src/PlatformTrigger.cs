@@ -68,7 +68,8 @@ public class PlatformTrigger : MonoBehaviour {
 				// Toggle plates are driven from FixedUpdate instead.
 				if(targetObject != null && isToggle == false)
 				{
-					EventListener();
+					if(!oneShotActive)
+						EventListener();
 					// Sound 3 plays only on first contact, after which oneShotActive hands the
 					// motion to FixedUpdate.
 					if(isOneShot && !oneShotActive)
@@ -114,7 +115,7 @@ public class PlatformTrigger : MonoBehaviour {
 			if(targetObject.GetComponent<Rigidbody2D>() != null)
 			{
 				Debug.Log("hi");
-				Vector2 buffer = new Vector2(targetObject.transform.position.x, targetObject.transform.position.y) - new Vector2(lastPos.x, lastPos.y);
+				Vector2 buffer = new Vector2(lastPos.x, lastPos.y) - new Vector2(targetObject.transform.localPosition.x, targetObject.transform.localPosition.y);
 				targetObject.GetComponent<Rigidbody2D>().velocity = new Vector2(buffer.x / 500, buffer.y / 500);
 			}
 			else
@@ -144,7 +145,7 @@ public class PlatformTrigger : MonoBehaviour {
 				if(targetObject.GetComponent<Rigidbody2D>() != null)
 				{
 					Debug.Log("hi");
-					Vector2 buffer = new Vector2(targetObject.transform.position.x, targetObject.transform.position.y) - new Vector2(lastPos.x, lastPos.y);
+					Vector2 buffer = new Vector2(lastPos.x, lastPos.y) - new Vector2(targetObject.transform.localPosition.x, targetObject.transform.localPosition.y);
 					targetObject.GetComponent<Rigidbody2D>().velocity = new Vector2(buffer.x / 500, buffer.y / 500);
 				}
 				else

@@ -23,7 +23,7 @@ public class SmoothFollow : MonoBehaviour
 			return;
 		Vector3 from = this.transform.position;
 		// Copying the target's z makes the distance ignore depth and leaves the camera's own z
-		// unchanged.
+		// unchanged; the offset's depth is not added either.
 		from.z = this.target.transform.position.z;
 		Vector3 direction = this.target.transform.position - from;
 		// Speed grows with distance, so each step covers 5 * deltaTime of the gap, e.g. 10% at
@@ -36,6 +36,6 @@ public class SmoothFollow : MonoBehaviour
 		float y = Mathf.Clamp(this.targetPos.y, this.bounceDown, this.bounceUp);
 		Vector3 clampedPos = new Vector3(x, y, this.targetPos.z);
 		this.targetPos = clampedPos;
-		this.transform.position = Vector3.Lerp(this.transform.position, this.targetPos + this.offset, 0.25f);
+		this.transform.position = Vector3.Lerp(this.transform.position, this.targetPos + new Vector3(this.offset.x, this.offset.y), 0.25f);
 	}
 }

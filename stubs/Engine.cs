@@ -15,7 +15,7 @@ namespace UnityEngine
         public const float Step = 0.02f;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
         internal static readonly List<string> scenes = new List<string>();
         internal static string sceneName = "", pendingScene;
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
@@ -73,7 +73,11 @@ namespace UnityEngine
             pressed.Add(key);
         }
 
-        public static void Release(KeyCode key) => held.Remove(key);
+        public static void Release(KeyCode key)
+        {
+            if (held.Remove(key))
+                released.Add(key);
+        }
 
         public static void Run(float seconds)
         {
@@ -99,6 +103,7 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             frameCount++;
             pressed.Clear();
+            released.Clear();
             if (pendingScene != null)
             {
                 string name = pendingScene;
@@ -118,6 +123,7 @@ namespace UnityEngine
             routines.Clear();
             held.Clear();
             pressed.Clear();
+            released.Clear();
             Physics2D.contacts.Clear();
             PlayerPrefs.values.Clear();
             sceneName = "";
@@ -272,6 +278,7 @@ namespace UnityEngine
     {
         public static bool GetKey(KeyCode key) => Engine.held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => Engine.pressed.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => Engine.released.Contains(key);
     }
 
     public static class Application

@@ -104,6 +104,17 @@ public class LevelTests : Scene
         Assert.Equal(0, body.gravityScale);
         Assert.Equal(new Vector3(0, 5, 0), player.transform.position);
         Assert.True(player.enabled);
+
+        Engine.Reset();
+        level = Level<LevelControllerAir>();
+        Player<Adamopter>("Player1", 0, 5);
+        Engine.Frame();
+        level.PauseResume();
+        Assert.True(level.pausePanel.activeSelf);
+        level.PauseResume();
+        level.setDamage(0);
+        Engine.Run(3);
+        Assert.True(level == null);
     }
 
     [Fact]

@@ -53,8 +53,9 @@ public class MenuAndDialogTests : Scene
         menu.levelButton = prefab;
         menu.createNewButtons = true;
         Engine.Frame();
-        menu.createNewButtons = false;
         var buttons = Enumerable.Range(0, panel.transform.childCount).Select(i => panel.transform.GetChild(i)).ToArray();
+        Engine.Frame();
+        Assert.False(buttons[3] == null);
         Assert.Equal(new[] { "Level1", "Level2", "Level3", "Level4" }, buttons.Select(b => b.GetChild(0).GetComponent<Text>().text));
         Assert.Equal(new[] { false, true, true, false }, buttons.Select(b => b.GetComponent<Button>().interactable));
         buttons[2].GetComponent<Button>().onClick.Invoke();

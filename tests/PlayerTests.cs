@@ -78,6 +78,10 @@ public class PlayerTests : Scene
         Assert.Equal(rope.transform, player.transform.parent);
         Assert.True(rope.transform.position.x > 2);
         Assert.Equal(rope.transform.position.x + 1.171f, player.transform.position.x, 2);
+        rope.transform.position += new Vector3(0, 5, 0);
+        Engine.Frame();
+        Press(KeyCode.Space);
+        Assert.Equal(16f, player.GetComponent<Rigidbody2D>().velocity.y, 3);
     }
 
     [Fact]
@@ -161,6 +165,10 @@ public class PlayerTests : Scene
         Engine.Frame();
         Assert.Equal(new Vector2(3, -3), body.velocity);
         Assert.Equal(1f, player.transform.localScale.x);
+        Engine.Release(KeyCode.DownArrow);
+        body.velocity = Vector2.zero;
+        Engine.Frame();
+        Assert.Equal(0, body.velocity.y);
 
         Engine.Reset();
         level = Level<LevelControllerAir>();

@@ -62,12 +62,18 @@ public class PropTests : Scene
         plate.targetRotationObject = Make("Goal");
         plate.targetRotationObject.transform.rotation = Quaternion.Euler(0, 0, 90);
         plate.rotationSpeed = 5;
+        var lift = Make("Lift", null, 3, 5);
+        lift.AddComponent<Rigidbody2D>().gravityScale = 0;
+        var liftPlate = Plate(10, lift);
+        liftPlate.isOneShot = true;
+        liftPlate.lastPos = new Vector3(3, 8, 0);
         var block = Block(0);
         Engine.Run(0.04f);
         Assert.Equal("Sounds3", Playing(sounds, 1));
         block.transform.position = new Vector3(10, 0, 0);
         Engine.Run(2);
         Assert.Equal(90, bridge.transform.eulerAngles.z, 0);
+        Assert.True(lift.GetComponent<Rigidbody2D>().velocity.y > 0);
     }
 
     [Fact]
@@ -239,11 +245,13 @@ public class PropTests : Scene
         camera.target = Make("Player1", null, 10, 3);
         camera.bounceLeft = camera.bounceDown = -5;
         camera.bounceRight = camera.bounceUp = 5;
+        camera.offset = new Vector3(0, 0, 1);
         Engine.Run(0.2f);
         Assert.InRange(camera.transform.position.x, 0.1f, 4);
         Engine.Run(5);
         Assert.Equal(5, camera.transform.position.x, 1);
         Assert.Equal(3, camera.transform.position.y, 1);
+        Assert.Equal(0, camera.transform.position.z);
     }
 
     [Fact]
