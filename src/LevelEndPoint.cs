@@ -14,8 +14,8 @@ public class LevelEndPoint : MonoBehaviour
     private void WinEvents()
     {
         var levelText = Application.loadedLevelName;
-        int sss = int.Parse(levelText.Split(' ')[1]);
-        PlayerPrefs.SetInt("lastSubmittedLevel", sss);
+        int levelNumber = int.Parse(levelText.Split(' ')[1]);
+        PlayerPrefs.SetInt("lastSubmittedLevel", levelNumber);
         // Uses the loading screen when present, else loads DialogScene directly.
         if (GameObject.Find("LoadingCanvas"))
         {
