@@ -182,7 +182,7 @@ public class MouseController : MonoBehaviour
     /// </summary>
     void CheckSafePosition()
     {
-        Collider2D col1 = Physics2D.OverlapCircle(transform.GetChild(2).transform.position, 0.2f, ground);
+        Collider2D groundCollider = Physics2D.OverlapCircle(transform.GetChild(2).transform.position, 0.2f, ground);
         bool finisherFlag = false;
         Collider2D[] colls = Physics2D.OverlapCircleAll(transform.GetChild(2).transform.position, 1f);
         for (int i = 0; i < colls.Length; i++)
@@ -193,7 +193,7 @@ public class MouseController : MonoBehaviour
                 break;
             }
         }
-        if (col1 != null && !finisherFlag)
+        if (groundCollider != null && !finisherFlag)
         {
             if (GetComponent<Rigidbody2D>().velocity.y == 0)
             {
@@ -369,14 +369,14 @@ public class MouseController : MonoBehaviour
 
         // Pushing is detected on the ground layer around a point 0.2 above child 1; the animation
         // plays only when both the player and the box move faster than 0.15 horizontally.
-        Collider2D togethercolls = Physics2D.OverlapCircle(transform.GetChild(1).transform.position + new Vector3(0f, 0.2f, 0f), 0.6f, ground);
+        Collider2D pushCollider = Physics2D.OverlapCircle(transform.GetChild(1).transform.position + new Vector3(0f, 0.2f, 0f), 0.6f, ground);
 
-        if (togethercolls != null && togethercolls.transform.gameObject.name == "Box")
+        if (pushCollider != null && pushCollider.transform.gameObject.name == "Box")
         {
             Debug.Log("Muz");
             if (Mathf.Abs(GetComponent<Rigidbody2D>().velocity.x) > 0.15f)
             {
-                if (Mathf.Abs(togethercolls.transform.gameObject.GetComponent<Rigidbody2D>().velocity.x) > 0.15f)
+                if (Mathf.Abs(pushCollider.transform.gameObject.GetComponent<Rigidbody2D>().velocity.x) > 0.15f)
                 {
                     animator.SetBool("push", true);
                 }
@@ -407,17 +407,17 @@ public class MouseController : MonoBehaviour
         if (!isLocked)
         {
 
-            Collider2D col2 = null;
+            Collider2D ropeCollider = null;
             // For 0.5 s after jumping off a rope, ropeFlag skips the rope check so the player is
             // not caught by the same rope again.
             if (!ropeFlag)
             {
-                col2 = Physics2D.OverlapCircle(transform.GetChild(1).transform.position, 0.25f, rope);
+                ropeCollider = Physics2D.OverlapCircle(transform.GetChild(1).transform.position, 0.25f, rope);
             }
-            Collider2D col = Physics2D.OverlapCircle(transform.GetChild(2).transform.position, 0.33f, ground);
+            Collider2D groundCollider = Physics2D.OverlapCircle(transform.GetChild(2).transform.position, 0.33f, ground);
 
 
-            if (col != null)
+            if (groundCollider != null)
             {
                 // Landing after being airborne stops horizontal sliding once.
                 if (!canJump)
@@ -435,15 +435,15 @@ public class MouseController : MonoBehaviour
 
 
 
-            if (col2 != null)
+            if (ropeCollider != null)
             {
-                if (col2.gameObject.GetComponent<DistanceJoint2D>() != null)
+                if (ropeCollider.gameObject.GetComponent<DistanceJoint2D>() != null)
                 {
 
                     // Only a rope segment with a DistanceJoint2D can be grabbed. The player
                     // becomes its child and is placed at a fixed local offset on first contact,
                     // handing its horizontal speed to the rope.
-                    transform.SetParent(col2.gameObject.transform);
+                    transform.SetParent(ropeCollider.gameObject.transform);
                     if (!onRope)
                     {
                         transform.localPosition = new Vector3(11.71f, -0.15f, 0f);
@@ -568,9 +568,9 @@ public class MouseController : MonoBehaviour
 
         // The message box parent is flipped too, so its text does not appear mirrored when the
         // player turns.
-        Vector3 theScale2 = messageBox.transform.parent.localScale;
-        theScale2.x *= -1;
-        messageBox.transform.parent.localScale = theScale2;
+        Vector3 messageBoxScale = messageBox.transform.parent.localScale;
+        messageBoxScale.x *= -1;
+        messageBox.transform.parent.localScale = messageBoxScale;
     }
 
     #endregion
