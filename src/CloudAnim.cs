@@ -62,11 +62,9 @@ public class CloudAnim : MonoBehaviour
                 {
                     transform.localPosition = Vector3.MoveTowards(transform.localPosition, LastPos, Time.deltaTime * Speed);
 
-                    Vector3 distPoint = new Vector3(0,0,0);
-
                     // Both branches of IsNegative build the same vector, so the flag has no effect
                     // here.
-                    distPoint = (IsNegative == false) ? new Vector3(transform.localPosition.x, transform.localPosition.y, 0) : new Vector3(transform.localPosition.x, transform.localPosition.y, 0);
+                    Vector3 distPoint = (IsNegative == false) ? new Vector3(transform.localPosition.x, transform.localPosition.y, 0) : new Vector3(transform.localPosition.x, transform.localPosition.y, 0);
 
                     // Only x is compared, because the target uses the current y; turning happens
                     // within 0.5 units of LastPos.x.
@@ -80,9 +78,7 @@ public class CloudAnim : MonoBehaviour
                 {
                     transform.localPosition = Vector3.MoveTowards(transform.localPosition, FirstPos, Time.deltaTime * Speed);
 
-                    Vector3 distPoint = new Vector3(0, 0, 0);
-
-                    distPoint = (IsNegative == false) ? new Vector3(transform.localPosition.x, transform.localPosition.y, 0) : new Vector3(transform.localPosition.x, transform.localPosition.y, 0);
+                    Vector3 distPoint = (IsNegative == false) ? new Vector3(transform.localPosition.x, transform.localPosition.y, 0) : new Vector3(transform.localPosition.x, transform.localPosition.y, 0);
 
                     // Same x-only check toward FirstPos before switching back to LastPos.
                     if (Vector3.Distance(distPoint,
@@ -96,9 +92,7 @@ public class CloudAnim : MonoBehaviour
             {
                 transform.localPosition = Vector3.Lerp(transform.localPosition, LastPos, Time.deltaTime * Speed);
 
-                Vector3 distPoint = new Vector3(0, 0, 0);
-
-                distPoint = new Vector3(transform.localPosition.x, transform.localPosition.y, 0);
+                Vector3 distPoint = new Vector3(transform.localPosition.x, transform.localPosition.y, 0);
 
                 // Loop compares x and y, so a LastPos whose y differs from the start height needs
                 // that height reached before the snap back to FirstPos.
