@@ -214,36 +214,36 @@ public class Adamopter : MonoBehaviour {
 	{		
 		Debug.Log ("Play");
 
-		Collider2D[] col = Physics2D.OverlapCircleAll (transform.GetChild (1).transform.position, 0.35f);
+		Collider2D[] colls = Physics2D.OverlapCircleAll (transform.GetChild (1).transform.position, 0.35f);
 
-		for (int i = 0; i < col.Length; i++)
+		for (int i = 0; i < colls.Length; i++)
 		{
-			Debug.Log (col [i].gameObject.name);
+			Debug.Log (colls [i].gameObject.name);
 
-			if (col [i] != null && col [i].tag == "Gem")
+			if (colls [i] != null && colls [i].tag == "Gem")
 			{
 				GameObject.Find ("Canvas").GetComponent <LevelControllerAir>().EarnGem ();
 				GameObject.Find ("GemIcon").GetComponent <Animator>().SetTrigger ("Anim");
 
 				Transform diamondEffect = Instantiate (Resources.Load <Transform> ("DiamondEffect"));
-				diamondEffect.transform.position = col[i].transform.position;
+				diamondEffect.transform.position = colls[i].transform.position;
 						
-				Destroy (col [i].gameObject);
+				Destroy (colls [i].gameObject);
 
 				if (GameObject.Find ("S&M") != null)
 					GameObject.Find ("S&M").transform.GetChild (1).GetComponent <SoundManager>().PlaySound (1);
 			}
-			else if (col [i] != null && col [i].tag == "Key")
+			else if (colls [i] != null && colls [i].tag == "Key")
 			{
 				hasKey = true;
-				Destroy (col [i].gameObject);
+				Destroy (colls [i].gameObject);
 				// A key is held until a gate consumes it.
 				continue;
 			}
-			else if (col [i] != null && col [i].tag == "Gate" && hasKey)
+			else if (colls [i] != null && colls [i].tag == "Gate" && hasKey)
 			{
 				hasKey = false;
-				col [i].gameObject.GetComponent <GateFadeOut>().destroyFlag = true;
+				colls [i].gameObject.GetComponent <GateFadeOut>().destroyFlag = true;
 			}
 		}
 
